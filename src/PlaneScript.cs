@@ -10,7 +10,7 @@ public class PlaneScript: MonoBehaviour
 	TUTORIAL_STATE tutorial = TUTORIAL_STATE.TT_IDLE;
 	private bool mainMenu = true;
 	
-	BlueprintType bpType;
+	BlueprintType bpType = BlueprintType.BP_CARS;
 	int level = 0;
 	string BlueprintName;
 	
