@@ -13,7 +13,8 @@ namespace UnityEngine
 
 	public static class Time
 	{
-		public static float time => (float)(System.DateTime.Now - System.Diagnostics.Process.GetCurrentProcess().StartTime).TotalSeconds;
+		static readonly System.DateTime start = System.Diagnostics.Process.GetCurrentProcess().StartTime;
+		public static float time => (float)(System.DateTime.Now - start).TotalSeconds;
 	}
 
 	public static class GUI
