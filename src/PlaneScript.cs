@@ -497,10 +497,11 @@ public class PlaneScript: MonoBehaviour
 			}
 			// The stored level is one past the solved one, so the next load opens the next
 			// blueprint, but the in-memory level stays put so "Restart" replays the same
-			// blueprint.
-			level+=1;
+			// blueprint. After the last blueprint of the table the solved one is stored.
+			int next = (level+1 < ((bpType == BlueprintType.BP_WEAPONS) ? weapons : cars).GetLength(0)) ? 1 : 0;
+			level+=next;
 			WriteProfile();
-			level-=1;
+			level-=next;
 			return true;
 			
 		}
@@ -518,9 +519,10 @@ public class PlaneScript: MonoBehaviour
 				{
 					BlueprintName = weapons[level,0];
 				}
-				level+=1;
+				int next = (level+1 < ((bpType == BlueprintType.BP_WEAPONS) ? weapons : cars).GetLength(0)) ? 1 : 0;
+				level+=next;
 				WriteProfile();
-				level-=1;
+				level-=next;
 				return true;
 			}
 		}

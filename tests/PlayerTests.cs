@@ -254,14 +254,26 @@ public class PlayerTests
 	// The rules the jobs rest on.
 
 	[Fact]
-	public void TheLastLevelHasNoNext()
+	public void TheLastLevelHasNoNextAndIsStoredAgainWhenSolved()
 	{
 		SetProfile(72, 0);
-		using Game game = new Game();
-		Assert.Contains("texture: cars/vw_tiguan_trend_2008", game.Launch);
-		string last = game.Frame("");
-		Assert.Contains("Level 73 |", last);
-		Assert.Contains("Volkswagen Tiguan Trend (2008) [Restart] [Quit] [More Games] |", Solve(game, last));
+		using (Game game = new Game())
+		{
+			Assert.Contains("texture: cars/vw_tiguan_trend_2008", game.Launch);
+			string last = game.Frame("");
+			Assert.Contains("Level 73 |", last);
+			Assert.Contains("Volkswagen Tiguan Trend (2008) [Restart] [Quit] [More Games] |", Solve(game, last));
+		}
+		// On Windows the tutorial's last step also completes with forward 2 degrees short of +Z.
+		using (Game game = new Game())
+		{
+			string vertical = game.Move(Alignment(game.Frame("click Pause", "click Quit", "click Tutorial")).x, 0);
+			Assert.Contains("[Restart]", game.Move(0, Alignment(vertical).y - 2 / 0.3));
+		}
+		using (Game game = new Game())
+		{
+			Assert.Contains("texture: cars/vw_tiguan_trend_2008", game.Launch);
+		}
 	}
 
 	[Fact]
