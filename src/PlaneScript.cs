@@ -14,7 +14,7 @@ public class PlaneScript: MonoBehaviour
 	int level = 0;
 	string BlueprintName;
 	
-	int pervTouchCount;
+	int prevTouchCount;
 	void OnGUI()
 	{
 		if (tutorial != TUTORIAL_STATE.TT_IDLE)
@@ -398,7 +398,7 @@ public class PlaneScript: MonoBehaviour
 			int count = Input.touches.Length;
 			// Dragging needs one touch on this frame and the frame before, so the jump when a
 			// touch lands or a second finger lifts is ignored.
-			if (count==1 && pervTouchCount == count && pervTouchCount == 1 && tutorial != TUTORIAL_STATE.TT_ROTATE)
+			if (count==1 && prevTouchCount == count && prevTouchCount == 1 && tutorial != TUTORIAL_STATE.TT_ROTATE)
 			{
 				Touch touch = Input.touches[0];
 				float dx = 0.0f;
@@ -417,7 +417,7 @@ public class PlaneScript: MonoBehaviour
 			}
 			// Twist needs two touches on both frames, so prevTouchDir already holds last frame's
 			// finger vector.
-			if (pervTouchCount == count && pervTouchCount==2 )
+			if (prevTouchCount == count && prevTouchCount==2 )
 			{
 				if (tutorial == TUTORIAL_STATE.TT_ROTATE || tutorial == TUTORIAL_STATE.TT_IDLE)
 				{
@@ -455,7 +455,7 @@ public class PlaneScript: MonoBehaviour
 				Touch touch2 = Input.touches[1];
 				prevTouchDir = new Vector3(touch2.position.x, touch2.position.y, 0) - new Vector3(touch1.position.x, touch1.position.y, 0);
 			}
-			pervTouchCount = count;
+			prevTouchCount = count;
 		}
 		CheckLevelComplite();
 	}
