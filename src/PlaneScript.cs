@@ -266,13 +266,13 @@ public class PlaneScript: MonoBehaviour
 				float z = (Random.Range(0, 100)*0.01f-0.5f)*40-125;
 				vertices[counter] = new Vector3(x*w, y*w, z+Random.Range(0, 6));
 				// U is flipped, 1 - x/mx, so the picture reads correctly from the camera side.
-				uv[counter] = new Vector2(1-(float)x/(float)mx, (float)y/(float)my);
+				uv[counter] = new Vector2(1-(float)x/mx, (float)y/my);
 				vertices[counter+1] = new Vector3((x+1)*w, y*w, z+Random.Range(0, 6));
-				uv[counter+1] = new Vector2(1-(float)(x+1)/(float)mx, (float)y/(float)my);
+				uv[counter+1] = new Vector2(1-(float)(x+1)/mx, (float)y/my);
 				vertices[counter+2] = new Vector3((x+1)*w, (y+1)*w, z+Random.Range(0, 6));
-				uv[counter+2] = new Vector2(1-(float)(x+1)/(float)mx, (float)(y+1)/(float)my);
+				uv[counter+2] = new Vector2(1-(float)(x+1)/mx, (float)(y+1)/my);
 				vertices[counter+3] = new Vector3(x*w, (y+1)*w, z+Random.Range(0, 6));
-				uv[counter+3] = new Vector2(1-(float)x/(float)mx, (float)(y+1)/(float)my);
+				uv[counter+3] = new Vector2(1-(float)x/mx, (float)(y+1)/my);
 				
 				triangles[counter2] = counter;
 				triangles[counter2+1] = counter+1;
@@ -378,11 +378,11 @@ public class PlaneScript: MonoBehaviour
 			    // During the tutorial, only the axis being taught responds.
 			    if (tutorial == TUTORIAL_STATE.TT_VERT || tutorial == TUTORIAL_STATE.TT_IDLE)
 			    {
-					dy = (float)Input.GetAxis ("Mouse Y");
+					dy = Input.GetAxis ("Mouse Y");
 			    }
 			    if (tutorial == TUTORIAL_STATE.TT_HOR || tutorial == TUTORIAL_STATE.TT_IDLE)
 			    {
-					dx = -(float)Input.GetAxis ("Mouse X");
+					dx = -Input.GetAxis ("Mouse X");
 			    }
 				// Mouse axes are scaled by 0.3 into degrees, and touch deltas in pixels use the
 				// same factor.
