@@ -434,9 +434,9 @@ public class PlaneScript: MonoBehaviour
 					Vector3 res = Vector3.Cross(dir, dir2);
 					angle = Mathf.Acos(angle);
 					// Acos gives the unsigned angle, in radians, between the old and new finger
-					// vectors. The sign of the cross product's z picks the direction, and 57.29578
+					// vectors. The sign of the cross product's z picks the direction, and Rad2Deg
 					// converts the angle to degrees.
-					Quaternion qq = Quaternion.Euler(0, 0, angle*57.29578f*((res.z>0)?-1:1)); 
+					Quaternion qq = Quaternion.Euler(0, 0, angle*Mathf.Rad2Deg*((res.z>0)?-1:1)); 
 					// If prevTouchDir is zero or the dot product drifts past 1, Acos gives NaN.
 					// The rotation is then skipped.
 					if ((!float.IsNaN(qq.x)) && (!float.IsNaN(qq.y)) && (!float.IsNaN(qq.z)))

@@ -69,6 +69,7 @@ namespace UnityEngine
 
 	public static class Mathf
 	{
+		public const float Rad2Deg = 180 / System.MathF.PI;
 		public static float Acos(float f) => System.MathF.Acos(f);
 	}
 
