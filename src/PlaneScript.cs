@@ -301,8 +301,7 @@ public class PlaneScript: MonoBehaviour
 		Matrix4x4 projMatrix = Camera.main.projectionMatrix;
 		
 		Matrix4x4 viewProjMatrix = projMatrix * viewMatrix;
-		Matrix4x4 projMatrixInv = (projMatrix * viewMatrix);
-		projMatrixInv = projMatrixInv.inverse;
+		Matrix4x4 viewProjMatrixInv = viewProjMatrix.inverse;
 		
 		for (int i=0; i<m.vertices.Length; i++)
 		{
@@ -317,7 +316,7 @@ public class PlaneScript: MonoBehaviour
 			// Mapping back through the inverse view-projection puts each vertex on the same screen
 			// ray at its new depth, so from the identity rotation every piece still lines up into
 			// the flat picture.
-			vertices[i] = projMatrixInv.MultiplyPoint(vertices[i]);
+			vertices[i] = viewProjMatrixInv.MultiplyPoint(vertices[i]);
 		}
 		
 		m.vertices = vertices;
