@@ -252,8 +252,8 @@ public class PlaneScript: MonoBehaviour
 		Vector3[] vertices = new Vector3[mx*my*4];
 		Vector2[] uv = new Vector2[vertices.Length];
 		int[] triangles = new int[mx*my*6];
-		int counter = 0;
-		int counter2 = 0;
+		int vertexIndex = 0;
+		int triangleIndex = 0;
 
 
 		for (int x=0; x<mx; x++)
@@ -264,24 +264,24 @@ public class PlaneScript: MonoBehaviour
 				// integer and excludes 100), and each corner adds 0 to 5 more. Cells separate in
 				// depth, and their corners differ slightly.
 				float z = (Random.Range(0, 100)*0.01f-0.5f)*40-125;
-				vertices[counter] = new Vector3(x*w, y*w, z+Random.Range(0, 6));
+				vertices[vertexIndex] = new Vector3(x*w, y*w, z+Random.Range(0, 6));
 				// U is flipped, 1 - x/mx, so the picture reads correctly from the camera side.
-				uv[counter] = new Vector2(1-(float)x/mx, (float)y/my);
-				vertices[counter+1] = new Vector3((x+1)*w, y*w, z+Random.Range(0, 6));
-				uv[counter+1] = new Vector2(1-(float)(x+1)/mx, (float)y/my);
-				vertices[counter+2] = new Vector3((x+1)*w, (y+1)*w, z+Random.Range(0, 6));
-				uv[counter+2] = new Vector2(1-(float)(x+1)/mx, (float)(y+1)/my);
-				vertices[counter+3] = new Vector3(x*w, (y+1)*w, z+Random.Range(0, 6));
-				uv[counter+3] = new Vector2(1-(float)x/mx, (float)(y+1)/my);
+				uv[vertexIndex] = new Vector2(1-(float)x/mx, (float)y/my);
+				vertices[vertexIndex+1] = new Vector3((x+1)*w, y*w, z+Random.Range(0, 6));
+				uv[vertexIndex+1] = new Vector2(1-(float)(x+1)/mx, (float)y/my);
+				vertices[vertexIndex+2] = new Vector3((x+1)*w, (y+1)*w, z+Random.Range(0, 6));
+				uv[vertexIndex+2] = new Vector2(1-(float)(x+1)/mx, (float)(y+1)/my);
+				vertices[vertexIndex+3] = new Vector3(x*w, (y+1)*w, z+Random.Range(0, 6));
+				uv[vertexIndex+3] = new Vector2(1-(float)x/mx, (float)(y+1)/my);
 				
-				triangles[counter2] = counter;
-				triangles[counter2+1] = counter+1;
-				triangles[counter2+2] = counter+2;
-				triangles[counter2+3] = counter+2;
-				triangles[counter2+4] = counter+3;
-				triangles[counter2+5] = counter;
-				counter+=4;
-				counter2+=6;
+				triangles[triangleIndex] = vertexIndex;
+				triangles[triangleIndex+1] = vertexIndex+1;
+				triangles[triangleIndex+2] = vertexIndex+2;
+				triangles[triangleIndex+3] = vertexIndex+2;
+				triangles[triangleIndex+4] = vertexIndex+3;
+				triangles[triangleIndex+5] = vertexIndex;
+				vertexIndex+=4;
+				triangleIndex+=6;
 			}
 		}
 		// Each cell is 12 units across, so the 144-unit grid is centred on the origin by
