@@ -430,17 +430,17 @@ public class PlaneScript: MonoBehaviour
 					
 					float angle = Vector3.Dot(dir, dir2);
 					
-					Vector3 res = Vector3.Cross(dir, dir2);
+					Vector3 cross = Vector3.Cross(dir, dir2);
 					angle = Mathf.Acos(angle);
 					// Acos gives the unsigned angle, in radians, between the old and new finger
 					// vectors. The sign of the cross product's z picks the direction, and Rad2Deg
 					// converts the angle to degrees.
-					Quaternion qq = Quaternion.Euler(0, 0, angle*Mathf.Rad2Deg*((res.z>0)?-1:1)); 
+					Quaternion qZ = Quaternion.Euler(0, 0, angle*Mathf.Rad2Deg*((cross.z>0)?-1:1)); 
 					// If prevTouchDir is zero or the dot product drifts past 1, Acos gives NaN.
 					// The rotation is then skipped.
-					if ((!float.IsNaN(qq.x)) && (!float.IsNaN(qq.y)) && (!float.IsNaN(qq.z)))
+					if ((!float.IsNaN(qZ.x)) && (!float.IsNaN(qZ.y)) && (!float.IsNaN(qZ.z)))
 					{
-						transform.rotation = qq*transform.rotation;
+						transform.rotation = qZ*transform.rotation;
 					}
 					prevTouchDir = touchesDir;
 					
