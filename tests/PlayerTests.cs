@@ -1,4 +1,4 @@
-// Each job played through the player, as a user runs it: scene 0 loaded, one frame a line.
+// The game played through the player, as a user runs it: scene 0 loaded, one frame a line.
 using System;
 using System.Diagnostics;
 using System.Globalization;
@@ -251,7 +251,7 @@ public class PlayerTests
 		}
 	}
 
-	// The rules the jobs rest on.
+	// Rules the play rests on: the last level and the projected mesh.
 
 	[Fact]
 	public void TheLastLevelHasNoNextAndIsStoredAgainWhenSolved()
